@@ -337,7 +337,7 @@ namespace GarviTor.Connect.Viewer
                 errorMessage = "Could not extract data from the image pose file.";
                 return false;
             }
-            else if (fileContents.ImagePoseData.Count == 0)
+            else if ((fileContents.ImagePoseData?.Count ?? 0) == 0)
             {
                 errorMessage = "There are no image poses in the image pose file.";
                 return false;
@@ -444,9 +444,9 @@ namespace GarviTor.Connect.Viewer
                     gsvHeading = metadata.SystemInfo.Calibration.Heading;
                     break;
                 case FileVersion.V2Point0:
-                    gsvRoll = metadata.SystemInfo.SystemCalibration.Roll;
-                    gsvPitch = metadata.SystemInfo.SystemCalibration.Pitch;
-                    gsvHeading = metadata.SystemInfo.SystemCalibration.Heading;
+                    gsvRoll = metadata.SystemInfo.CalibrationAdjustment.Roll;
+                    gsvPitch = metadata.SystemInfo.CalibrationAdjustment.Pitch;
+                    gsvHeading = metadata.SystemInfo.CalibrationAdjustment.Heading;
                     break;
                 case FileVersion.V3Point0:
                     var offsetRotation = metadata.SystemInfo.TransformOperations?.FirstOrDefault(x => x.Operation == OffsetRotationOperationID); 
