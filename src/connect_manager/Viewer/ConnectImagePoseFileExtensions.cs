@@ -74,8 +74,8 @@ namespace GarviTor.Connect.Viewer
                         break;
                     case ConnectImagePoseFile.FileVersion.V3Point0:
                     {
-                        var rotation = imagePoseFileContents.SystemInfo.TransformOperations?.First(x => x.Operation == ConnectImagePoseFile.RotationOperationID)?.Payload;
-                        var translation = imagePoseFileContents.SystemInfo.TransformOperations?.First(x => x.Operation == ConnectImagePoseFile.TranslateOperationID)?.Payload;
+                        var rotation = imagePoseFileContents.SystemInfo.TransformOperations?.FirstOrDefault(x => x.Operation == ConnectImagePoseFile.RotationOperationID)?.Payload;
+                        var translation = imagePoseFileContents.SystemInfo.TransformOperations?.FirstOrDefault(x => x.Operation == ConnectImagePoseFile.TranslateOperationID)?.Payload;
                         if (rotation != null && translation != null)
                         {
                             cameraCalibrationMatrix = cameraCalibrationMatrix.Multiply(Spatial.Transformations.Transformations.CreateTransformationMatrix(rotation.QW.Value, rotation.QX.Value, rotation.QY.Value, rotation.QZ.Value, translation.X.Value, translation.Y.Value, translation.Z.Value));
