@@ -12,18 +12,18 @@ namespace GarviTor.Connect.Viewer
         /// For data in BUSTER there is a boresight extra matrix that needs to be applied and in the case of the standalone
         /// camera files, the data is already boresight adjusted so just the lever arms of the camera need to be applied. 
         /// </summary>
-        public static bool GetCameraCalibrationMatrix(this ConnectImagePoseFile.ImagePoseFileMetadata imagePoseFileContents, out Matrix<double> cameraCalibrationMatrix, out string errorMessage)
+        public static bool GetCameraCalibrationMatrix(this ConnectImagePoseFile.ImagePoseFileMetadata imagePoseFileMetadata, out Matrix<double> cameraCalibrationMatrix, out string errorMessage)
         {
             var frameType = ConnectImagePoseFile.Frame.Camera;
-            if (!imagePoseFileContents.SystemInfo.Frame.EnumValueFromDescription(ref frameType))
+            if (!imagePoseFileMetadata.SystemInfo.Frame.EnumValueFromDescription(ref frameType))
             {
                 cameraCalibrationMatrix = null;
-                errorMessage = "Could not recognise the vision file camera frame type: " + imagePoseFileContents.SystemInfo.Frame;
+                errorMessage = "Could not recognise the vision file camera frame type: " + imagePoseFileMetadata.SystemInfo.Frame;
                 return false;
             }
             cameraCalibrationMatrix = Matrix<double>.Build.DenseIdentity(4);
             ConnectImagePoseFile.FileVersion version;
-            if (!ConnectImagePoseFile.GetVersionNumber(imagePoseFileContents, out version, out errorMessage))
+            if (!ConnectImagePoseFile.GetVersionNumber(imagePoseFileMetadata, out version, out errorMessage))
             {
                 cameraCalibrationMatrix = null;
                 return false;
@@ -33,21 +33,21 @@ namespace GarviTor.Connect.Viewer
                 errorMessage = string.Empty;
                 return true;
             }
-            if (!ConnectImagePoseFile.ValidateCalibrationMetaData(imagePoseFileContents, version, out errorMessage))
+            if (!ConnectImagePoseFile.ValidateCalibrationMetaData(imagePoseFileMetadata, version, out errorMessage))
             {
                 return false;
             }
             switch (version)
             {
                 case ConnectImagePoseFile.FileVersion.V1Point0:
-                    cameraCalibrationMatrix = Spatial.Transformations.Transformations.CreateTransformationMatrix(imagePoseFileContents.SystemInfo.Calibration);
+                    cameraCalibrationMatrix = Spatial.Transformations.Transformations.CreateTransformationMatrix(imagePoseFileMetadata.SystemInfo.Calibration);
                     break;
                 case ConnectImagePoseFile.FileVersion.V2Point0:
-                    cameraCalibrationMatrix = Spatial.Transformations.Transformations.CreateTransformationMatrix(imagePoseFileContents.SystemInfo.CalibrationAdjustment);
+                    cameraCalibrationMatrix = Spatial.Transformations.Transformations.CreateTransformationMatrix(imagePoseFileMetadata.SystemInfo.CalibrationAdjustment);
                     break;
                 case ConnectImagePoseFile.FileVersion.V3Point0:
                 {
-                    var calibrationAdjustment = imagePoseFileContents.SystemInfo.TransformOperations?.First(x => x.Operation == ConnectImagePoseFile.OffsetRotationOperationID)?.Payload;
+                    var calibrationAdjustment = imagePoseFileMetadata.SystemInfo.TransformOperations?.First(x => x.Operation == ConnectImagePoseFile.OffsetRotationOperationID)?.Payload;
                     if (calibrationAdjustment != null)
                     {
                         Maths.Quaternions.QuaternionConversions.QuaternionFromRPH(calibrationAdjustment.Roll.Value, calibrationAdjustment.Pitch.Value, calibrationAdjustment.Heading.Value, out double qw, out double qx, out double qy, out double qz);
@@ -57,7 +57,7 @@ namespace GarviTor.Connect.Viewer
                 }
                 default:
                     cameraCalibrationMatrix = null;
-                    errorMessage = "Could not recognise the vision file version: " + imagePoseFileContents.Version;
+                    errorMessage = "Could not recognise the vision file version: " + imagePoseFileMetadata.Version;
                     return false;
             }
             //At this point the matrix is set to the boresight. IF the vision file came from the SMU/BUSTER processing then we have a bit more to do, 
@@ -67,15 +67,15 @@ namespace GarviTor.Connect.Viewer
                 switch (version)
                 {
                     case ConnectImagePoseFile.FileVersion.V1Point0:
-                        cameraCalibrationMatrix = cameraCalibrationMatrix.Multiply(Spatial.Transformations.Transformations.CreateTransformationMatrix(imagePoseFileContents.SystemInfo.LeverArms));
+                        cameraCalibrationMatrix = cameraCalibrationMatrix.Multiply(Spatial.Transformations.Transformations.CreateTransformationMatrix(imagePoseFileMetadata.SystemInfo.LeverArms));
                         break;
                     case ConnectImagePoseFile.FileVersion.V2Point0:
-                        cameraCalibrationMatrix = cameraCalibrationMatrix.Multiply(Spatial.Transformations.Transformations.CreateTransformationMatrix(imagePoseFileContents.SystemInfo.SystemCalibration));
+                        cameraCalibrationMatrix = cameraCalibrationMatrix.Multiply(Spatial.Transformations.Transformations.CreateTransformationMatrix(imagePoseFileMetadata.SystemInfo.SystemCalibration));
                         break;
                     case ConnectImagePoseFile.FileVersion.V3Point0:
                     {
-                        var rotation = imagePoseFileContents.SystemInfo.TransformOperations?.FirstOrDefault(x => x.Operation == ConnectImagePoseFile.RotationOperationID)?.Payload;
-                        var translation = imagePoseFileContents.SystemInfo.TransformOperations?.FirstOrDefault(x => x.Operation == ConnectImagePoseFile.TranslateOperationID)?.Payload;
+                        var rotation = imagePoseFileMetadata.SystemInfo.TransformOperations?.FirstOrDefault(x => x.Operation == ConnectImagePoseFile.RotationOperationID)?.Payload;
+                        var translation = imagePoseFileMetadata.SystemInfo.TransformOperations?.FirstOrDefault(x => x.Operation == ConnectImagePoseFile.TranslateOperationID)?.Payload;
                         if (rotation != null && translation != null)
                         {
                             cameraCalibrationMatrix = cameraCalibrationMatrix.Multiply(Spatial.Transformations.Transformations.CreateTransformationMatrix(rotation.QW.Value, rotation.QX.Value, rotation.QY.Value, rotation.QZ.Value, translation.X.Value, translation.Y.Value, translation.Z.Value));
@@ -92,7 +92,7 @@ namespace GarviTor.Connect.Viewer
                     }
                     default:
                         cameraCalibrationMatrix = null;
-                        errorMessage = "Could not recognise the vision file version: " + imagePoseFileContents.Version;
+                        errorMessage = "Could not recognise the vision file version: " + imagePoseFileMetadata.Version;
                         return false;
                 }
             }
