@@ -29,7 +29,7 @@ namespace GarviTor.Connect.Viewer
                 //Skip the first line as it contains headers
                 foreach (var line in File.ReadLines(filePath).Skip(1))
                 {
-                    var variables = line.Split(' ').ToList();
+                    var variables = line.Split(s_Delimiter).ToList();
                     var id = variables[0];
                     var geopoint = new GeoXYZDataPoint(System.Convert.ToDouble(variables[1]), System.Convert.ToDouble(variables[2]), System.Convert.ToDouble(variables[3]));
                     controlPointNames.Add(id);
